@@ -97,7 +97,7 @@ public static class Player
 	static void Drive()
 	{
 		GameCore core = new GameObject("GameCore").AddComponent<GameCore>();
-		core.cars = new[]{ Car("roadster", 100, 1), Car("van", 80, 2) };
+		core.cars = new[]{ Car("roadster", 100, 0.4f), Car("van", 80, 2) };
 		core.floating_message = Prefab(new GameObject("floating_message", typeof(RectTransform)));
 		core.floating_message.AddComponent<Text>();
 		core.floating_message.AddComponent<FadingMsg>();

@@ -120,6 +120,8 @@ public class EndlessCore : MonoBehaviour {
 			CalculateDistance();
 			CalculatePoints();
 			CalculateFuel();
+			// The route ends once, when the distance reaches its length.
+			if(!finished && distance >= total_distance_m){ RouteFinished(); }
 		}
 
 		// Reset to 0 so this fires once; OutOfFuel then replaces the crashed state with its own.

@@ -28,6 +28,17 @@ public class Jobs
 		return output.ToString();
 	}
 
+	static void Until(Func<bool> done)
+	{
+		for(int i = 0; i < 10000 && !done(); i++){ Engine.Frame(); }
+		Assert.True(done());
+	}
+
+	static string Shown(string name)
+	{
+		return GameObject.Find(name).GetComponent<Text>().text;
+	}
+
 	[Fact]
 	public void Launch_loads_title_and_asks_the_popup_on_Android_only()
 	{
@@ -35,5 +46,19 @@ public class Jobs
 		Assert.Equal("title", Application.loadedLevelName);
 		Application.platform = RuntimePlatform.Android;
 		Assert.Contains("appnext: popup APPNEXT_LAUNCH_PLACEMENT_ID", Output(() => Player.Start("launch")));
+	}
+
+	[Fact]
+	public void Route_ends_once_the_distance_reaches_its_length()
+	{
+		Start("drive", "steering=arrows", "level=Rennes:Nantes");
+		Player.Run("60 -1 1");
+		EndlessCore.instance.distance = 106900;
+		Player.Run("10 0 1");
+		Assert.Equal("finished", GameCore.instance.gamestate);
+		Assert.Equal("well done!\nwelcome to\nNantes", Shown("txt_message_end"));
+		Assert.True(GameCore.instance.car.GetComponent<EndlessCarController>().is_obstacle);
+		Assert.Contains("car_at=Nantes", File.ReadAllText("PlayerPrefs.txt"));
+		Assert.Contains("money=" + GameCore.instance.money, File.ReadAllText("PlayerPrefs.txt"));
 	}
 }
