@@ -110,6 +110,8 @@ public static class Player
 		Mover(endless.obstacles[0], false).gameObject.AddComponent<CollisionCar>();
 		endless.coins_object = Prefab(Box("coin", null, 0, 0, 1, 1, "Coin"));
 		endless.fuel_object = Prefab(Box("canister", null, 0, 0, 1, 1, "Canister"));
+		endless.spawn_every_m = 100;
+		endless.spawn_fuel_every_m = 3000;
 		endless.sign_object = Prefab(new GameObject("sign"));
 		endless.sign_object.AddComponent<TextMesh>();
 		foreach(GameObject g in new[]{ endless.coins_object, endless.fuel_object, endless.sign_object }){ Mover(g, true); }

@@ -32,6 +32,8 @@ public class GameCore : MonoBehaviour {
 	int spawn_i;
 	public GameObject car;
 	public GameObject floating_message;
+	GameObject txt_message;
+	GameObject txt_message_center;
 
 	void Awake()
 	{
@@ -42,6 +44,9 @@ public class GameCore : MonoBehaviour {
 		steering_type = (PlayerPrefs.HasKey("steering")) ? PlayerPrefs.GetString("steering") : "tilt"; 
 		game_type = (PlayerPrefs.HasKey("gametype")) ? PlayerPrefs.GetString("gametype") : "checkpoint"; 
 		moneyf = (float)money;
+		// Kept before Start may hide them, as EndlessCore keeps grp_end.
+		txt_message = GameObject.Find("txt_message");
+		txt_message_center = GameObject.Find("txt_message_center");
 	}
 
 	// Use this for initialization
@@ -88,8 +93,8 @@ public class GameCore : MonoBehaviour {
 	{ 
 		GameObject.Find("txt_money").GetComponent<UnityEngine.UI.Text>().text = money.ToString() + " Cr";
 		// Colour fades from clr_set to clr_transparent as the timer runs down to 0.
-		GameObject.Find("txt_message").GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer/msg_time);
-		GameObject.Find("txt_message_center").GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer2/msg_time2);
+		txt_message.GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer/msg_time);
+		txt_message_center.GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer2/msg_time2);
 
 		Timer();
 	}
@@ -129,16 +134,16 @@ public class GameCore : MonoBehaviour {
 	/// </summary>
 	public void SetMessage(string message, int t)
 	{
-		GameObject.Find("txt_message").GetComponent<UnityEngine.UI.Text>().text = message;
-		GameObject.Find("txt_message").GetComponent<UnityEngine.UI.Text>().color = clr_set;
+		txt_message.GetComponent<UnityEngine.UI.Text>().text = message;
+		txt_message.GetComponent<UnityEngine.UI.Text>().color = clr_set;
 		color_timer = (float)t;
 		msg_time = (float)t;
 	}
 
 	public void SetMessageCenter(string message, int t)
 	{
-		GameObject.Find("txt_message_center").GetComponent<UnityEngine.UI.Text>().text = message;
-		GameObject.Find("txt_message_center").GetComponent<UnityEngine.UI.Text>().color = clr_set;
+		txt_message_center.GetComponent<UnityEngine.UI.Text>().text = message;
+		txt_message_center.GetComponent<UnityEngine.UI.Text>().color = clr_set;
 		color_timer2 = (float)t;
 		msg_time2 = (float)t;
 	}	

@@ -61,4 +61,19 @@ public class Jobs
 		Assert.Contains("car_at=Nantes", File.ReadAllText("PlayerPrefs.txt"));
 		Assert.Contains("money=" + GameCore.instance.money, File.ReadAllText("PlayerPrefs.txt"));
 	}
+
+	[Fact]
+	public void Checkpoint_type_keeps_its_objects_and_freedrive_hides_them_and_plays_on()
+	{
+		Start("drive");
+		Assert.All(new[]{ "Checkpoint", "arrow", "txt_time", "txt_message" }, n => Assert.NotNull(GameObject.Find(n)));
+		Start("drive", "gametype=freedrive");
+		Assert.All(new[]{ "Checkpoint", "arrow", "txt_time", "txt_message" }, n => Assert.Null(GameObject.Find(n)));
+		Player.Run("600 -1 1");
+		Object.Instantiate(EndlessCore.instance.fuel_object, GameCore.instance.car.transform.position, Quaternion.identity);
+		Assert.Contains("sound: snd_fuel", Output(() => Player.Run("2 -1 1")));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Canister"));
+		Assert.True(Object.FindObjectOfType<Fuel>().fuel > 0.999f);
+		Assert.Equal(0, Engine.errors);
+	}
 }
