@@ -168,6 +168,7 @@ public class GameCore : MonoBehaviour {
 		money -= 200;
 		// A penalty never takes credits below zero.
 		if(money < 0){ money = 0; }
+		moneyf = (float)money;
 		SetMessage("Time out! -$200", 5);
 	}
 
@@ -195,6 +196,7 @@ public class GameCore : MonoBehaviour {
 	{		
 		penalty = false;
 		SetTime(120);
+		moneyf += 100;
 		money += 100;
 		PlayerPrefs.SetInt("money", money);
 		PlayerPrefs.Save();
