@@ -182,11 +182,10 @@ public class Jobs
 	{
 		Start("drive");
 		RoadSegment road = Object.FindObjectOfType<RoadSegment>();
-		GameObject first = road.road[0];
-		GameObject second = road.road[1];
-		Until(() => road.road[0] != first);
-		Assert.False(first);
-		Assert.Same(second, road.road[0]);
+		GameObject[] before = (GameObject[])road.road.Clone();
+		Until(() => road.road[0] != before[0]);
+		Assert.False(before[0]);
+		Assert.Equal(before.Skip(1), road.road.Take(5));
 		Assert.Equal("segment_b(Clone)", road.road[5].name);
 		Assert.Equal(road.positions[5].transform.position, road.road[5].transform.position);
 		EndlessCore.instance.distance = 3001;
@@ -288,7 +287,9 @@ public class Jobs
 		Assert.Equal("crashed", Shown("txt_message_end"));
 		Assert.Contains("money=" + GameCore.instance.money, File.ReadAllText("PlayerPrefs.txt"));
 		GameObject car = GameCore.instance.car;
-		Until(() => !car);
+		float z = 0;
+		Until(() => { if(car){ z = car.transform.position.z; } return !car; });
+		Assert.InRange(z, -40, -39);
 	}
 
 	[Fact]
