@@ -51,8 +51,9 @@ public static class Player
 		}
 		else if(w.Length >= 2)
 		{
-			GameObject g = GameObject.Find(string.Join(" ", w.Take(w.Length - 1)));
-			if(g){ g.SendMessage(w[w.Length - 1]); }else{ Console.WriteLine("no object " + w[0]); }
+			string name = string.Join(" ", w.Take(w.Length - 1));
+			GameObject g = GameObject.Find(name);
+			if(g){ g.SendMessage(w[w.Length - 1]); }else{ Console.WriteLine("no object " + name); }
 		}
 	}
 
