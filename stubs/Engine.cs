@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> Scene()
 		{
-			return objects.Where(g => !g.destroyed && !Root(g).prefab).ToArray();
+			return objects.Where(g => !Root(g).prefab).ToArray();
 		}
 
 		static GameObject Root(GameObject g) { return g.transform.parent == null ? g : Root(g.transform.parent.gameObject); }

@@ -58,8 +58,8 @@ namespace UnityEngine
 			g.tag = o.tag;
 			g.active = o.active;
 			g.transform.parent_transform = parent;
-			g.transform.local_position = o.transform.local_position;
-			g.transform.local_rotation = o.transform.local_rotation;
+			g.transform.localPosition = o.transform.localPosition;
+			g.transform.localRotation = o.transform.localRotation;
 			g.transform.localScale = o.transform.localScale;
 			foreach(Component c in o.components.Where(c => c != o.transform))
 			{
@@ -177,12 +177,9 @@ namespace UnityEngine
 	{
 		internal Transform parent_transform;
 		internal List<Transform> children = new List<Transform>();
-		internal Vector3 local_position;
-		internal Quaternion local_rotation = Quaternion.identity;
+		public Vector3 localPosition;
+		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
-
-		public Vector3 localPosition { get { return local_position; } set { local_position = value; } }
-		public Quaternion localRotation { get { return local_rotation; } set { local_rotation = value; } }
 
 		public Transform parent
 		{
@@ -194,20 +191,20 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parent == null ? local_position : parent.position + parent.rotation * Vector3.Scale(parent.lossyScale, local_position); }
+			get { return parent == null ? localPosition : parent.position + parent.rotation * Vector3.Scale(parent.lossyScale, localPosition); }
 			set
 			{
-				if(parent == null){ local_position = value; return; }
+				if(parent == null){ localPosition = value; return; }
 				Vector3 p = Quaternion.Inverse(parent.rotation) * (value - parent.position);
 				Vector3 s = parent.lossyScale;
-				local_position = new Vector3(p.x / s.x, p.y / s.y, p.z / s.z);
+				localPosition = new Vector3(p.x / s.x, p.y / s.y, p.z / s.z);
 			}
 		}
 
 		public Quaternion rotation
 		{
-			get { return parent == null ? local_rotation : parent.rotation * local_rotation; }
-			set { local_rotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value; }
+			get { return parent == null ? localRotation : parent.rotation * localRotation; }
+			set { localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
@@ -224,7 +221,7 @@ namespace UnityEngine
 			rotation = rot;
 		}
 
-		public void Rotate(float x, float y, float z) { local_rotation = local_rotation * Quaternion.Euler(x, y, z); }
+		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 		public void Rotate(Vector3 e) { Rotate(e.x, e.y, e.z); }
 		public void Translate(float x, float y, float z) { position = position + rotation * new Vector3(x, y, z); }
 	}
