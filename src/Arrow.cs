@@ -14,7 +14,11 @@ public class Arrow : MonoBehaviour {
 		// Searched again each frame until an object tagged Checkpoint exists.
 		if(checkpoint == false)
 		{
-			checkpoint = GameObject.FindGameObjectWithTag("Checkpoint").transform;
+			GameObject found = GameObject.FindGameObjectWithTag("Checkpoint");
+			if(found)
+			{
+				checkpoint = found.transform;
+			}
 		}
 	
 		if(checkpoint)
