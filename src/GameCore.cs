@@ -43,7 +43,7 @@ public class GameCore : MonoBehaviour {
 		// Defaults to tilt when nothing is stored, even though the field starts as arrows.
 		steering_type = (PlayerPrefs.HasKey("steering")) ? PlayerPrefs.GetString("steering") : "tilt"; 
 		game_type = (PlayerPrefs.HasKey("gametype")) ? PlayerPrefs.GetString("gametype") : "checkpoint"; 
-		moneyf = (float)money;
+		moneyf = money;
 		// Kept before Start may hide them, as EndlessCore keeps grp_end.
 		txt_message = GameObject.Find("txt_message");
 		txt_message_center = GameObject.Find("txt_message_center");
@@ -136,16 +136,16 @@ public class GameCore : MonoBehaviour {
 	{
 		txt_message.GetComponent<UnityEngine.UI.Text>().text = message;
 		txt_message.GetComponent<UnityEngine.UI.Text>().color = clr_set;
-		color_timer = (float)t;
-		msg_time = (float)t;
+		color_timer = t;
+		msg_time = t;
 	}
 
 	public void SetMessageCenter(string message, int t)
 	{
 		txt_message_center.GetComponent<UnityEngine.UI.Text>().text = message;
 		txt_message_center.GetComponent<UnityEngine.UI.Text>().color = clr_set;
-		color_timer2 = (float)t;
-		msg_time2 = (float)t;
+		color_timer2 = t;
+		msg_time2 = t;
 	}	
 
 	/// <summary>
@@ -156,7 +156,7 @@ public class GameCore : MonoBehaviour {
 		GameObject go = (GameObject)Instantiate(floating_message, Vector3.zero, Quaternion.Euler(0, 0, 0));
 		go.transform.SetParent(GameObject.Find("Canvas").transform);
 		go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-		go.GetComponent<RectTransform>().anchoredPosition = (Vector2)new Vector3(0, -200, 1);
+		go.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -200, 1);
 		go.GetComponent<UnityEngine.UI.Text>().text = message;
 		go.GetComponent<FadingMsg>().movement = new Vector2(0, spd);
 	}
@@ -168,7 +168,7 @@ public class GameCore : MonoBehaviour {
 		money -= 200;
 		// A penalty never takes credits below zero.
 		if(money < 0){ money = 0; }
-		moneyf = (float)money;
+		moneyf = money;
 		SetMessage("Time out! -$200", 5);
 	}
 
