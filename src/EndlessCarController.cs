@@ -31,7 +31,6 @@ public class EndlessCarController : MonoBehaviour {
 	{
 		if(!is_obstacle)
 		{
-			float tiltz = 0;
 			float tiltx = 0;
 
 			// The player car sets the road scroll speed; the world moves, not the car.

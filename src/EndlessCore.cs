@@ -224,7 +224,7 @@ public class EndlessCore : MonoBehaviour {
 		float xo = Random.Range(-1f, 1f);
 		float zo = Random.Range(-1f, 1f);
 		Vector3 okt = new Vector3(xo, 0, zo);
-		GameObject o = (GameObject)Instantiate(coins_object, GameObject.Find("point" + n.ToString()).transform.position + okt, Quaternion.Euler(0, 0, 0));
+		Instantiate(coins_object, GameObject.Find("point" + n.ToString()).transform.position + okt, Quaternion.Euler(0, 0, 0));
 	}
 
 	void SpawnFuel()
