@@ -210,8 +210,8 @@ public class EndlessCore : MonoBehaviour {
 		int n  = Random.Range (0, 3);
 		float xo = Random.Range(-1f, 1f);
 		float zo = Random.Range(-1f, 1f);
-		Vector3 okt = new Vector3(xo, 0, zo);
-		GameObject o = (GameObject)Instantiate(obstacles[Random.Range(0, obstacles.Length)], GameObject.Find("point" + n.ToString()).transform.position + okt, Quaternion.Euler(0, 0, 0));
+		Vector3 offset = new Vector3(xo, 0, zo);
+		GameObject o = (GameObject)Instantiate(obstacles[Random.Range(0, obstacles.Length)], GameObject.Find("point" + n.ToString()).transform.position + offset, Quaternion.Euler(0, 0, 0));
 		o.GetComponent<EndlessCarController>().is_obstacle = true;
 		o.GetComponent<CollisionCar>().enabled = false;
 		// The Opponent tag makes contact a crash and keeps the copy from collecting pickups.
@@ -223,8 +223,8 @@ public class EndlessCore : MonoBehaviour {
 		int n  = Random.Range (0, 3);
 		float xo = Random.Range(-1f, 1f);
 		float zo = Random.Range(-1f, 1f);
-		Vector3 okt = new Vector3(xo, 0, zo);
-		Instantiate(coins_object, GameObject.Find("point" + n.ToString()).transform.position + okt, Quaternion.Euler(0, 0, 0));
+		Vector3 offset = new Vector3(xo, 0, zo);
+		Instantiate(coins_object, GameObject.Find("point" + n.ToString()).transform.position + offset, Quaternion.Euler(0, 0, 0));
 	}
 
 	void SpawnFuel()
@@ -232,8 +232,8 @@ public class EndlessCore : MonoBehaviour {
 		int n  = Random.Range (0, 3);
 		float xo = Random.Range(-1f, 1f);
 		float zo = Random.Range(-1f, 1f);
-		Vector3 okt = new Vector3(xo, 0, zo);
-		GameObject o = (GameObject)Instantiate(fuel_object, GameObject.Find("point" + n.ToString()).transform.position + okt, Quaternion.Euler(0, 0, 0));
+		Vector3 offset = new Vector3(xo, 0, zo);
+		GameObject o = (GameObject)Instantiate(fuel_object, GameObject.Find("point" + n.ToString()).transform.position + offset, Quaternion.Euler(0, 0, 0));
 		o.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 	}
 

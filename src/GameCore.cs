@@ -10,9 +10,9 @@ public class GameCore : MonoBehaviour {
 	public float timer;
 	public static GameCore instance;
 	float color_timer;
-	float color_timer2;
+	float color_timer_center;
 	float msg_time;
-	float msg_time2;
+	float msg_time_center;
 	/// <summary>
 	/// Fractional credits from distance; money holds its rounded value.
 	/// </summary>
@@ -94,7 +94,7 @@ public class GameCore : MonoBehaviour {
 		GameObject.Find("txt_money").GetComponent<UnityEngine.UI.Text>().text = money.ToString() + " Cr";
 		// Colour fades from clr_set to clr_transparent as the timer runs down to 0.
 		txt_message.GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer/msg_time);
-		txt_message_center.GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer2/msg_time2);
+		txt_message_center.GetComponent<UnityEngine.UI.Text>().color = Color.Lerp(clr_transparent, clr_set, color_timer_center/msg_time_center);
 
 		Timer();
 	}
@@ -116,11 +116,11 @@ public class GameCore : MonoBehaviour {
 			color_timer = 0;
 		}
 
-		if(color_timer2 > 0)
+		if(color_timer_center > 0)
 		{
-			color_timer2 -= Time.deltaTime;
+			color_timer_center -= Time.deltaTime;
 		}else{
-			color_timer2 = 0;
+			color_timer_center = 0;
 		}
 	}
 
@@ -144,8 +144,8 @@ public class GameCore : MonoBehaviour {
 	{
 		txt_message_center.GetComponent<UnityEngine.UI.Text>().text = message;
 		txt_message_center.GetComponent<UnityEngine.UI.Text>().color = clr_set;
-		color_timer2 = t;
-		msg_time2 = t;
+		color_timer_center = t;
+		msg_time_center = t;
 	}	
 
 	/// <summary>
